@@ -1,5 +1,4 @@
 using UnityEngine;
-using VP_Facebook;
 using Assets.MyResources.Scripts;
 
 public class NeedStarsWindow : MonoBehaviour {

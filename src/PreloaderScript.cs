@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using VP_Facebook;
 
 public class PreloaderScript : MonoBehaviour
 {

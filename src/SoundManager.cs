@@ -69,7 +69,7 @@ public class SoundManager : MonoBehaviour {
 		if (Settings.SfxMute)
 			return;
 		// Throws KeyNotFoundException for a sound with no loaded clip.
-		AudioClip clip = Globals.SoundsLib[sound];
+		AudioClip clip = _clip = Globals.SoundsLib[sound];
 		if (clip == null)
 			return;
 		// Plays through this object's own AudioSource, not through the Sfx channels.
@@ -82,7 +82,7 @@ public class SoundManager : MonoBehaviour {
 		if (Settings.SfxMute)
 			return;
 
-		AudioClip clip = Globals.SoundsLib[sound];
+		AudioClip clip = _clip = Globals.SoundsLib[sound];
 		if (clip == null)
 			return;
 		audio.volume = Settings.SfxVolume;
