@@ -642,6 +642,7 @@ public class LevelManager : MonoBehaviour {
 		{
 			LevelStatus.text = "Level Failed";
 		}
+		LevelStatus.Commit();
 		ScoreText.text = _score.ToString();
 		ScoreText.Commit();
 		
