@@ -112,8 +112,6 @@ namespace UnityEngine
         static string Wanted(Type type) =>
             typeof(Texture).IsAssignableFrom(type) ? "image" : typeof(AudioClip).IsAssignableFrom(type) ? "sound" : type == typeof(TextAsset) ? "text" : null;
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         /// <summary>A missing path gives null. A TextAsset may be any file (its bytes), preferring non-media files.</summary>
         public static Object Load(string path, Type type)
         {
@@ -126,7 +124,6 @@ namespace UnityEngine
             return file == null ? null : Make(file, want ?? Kind(file));
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static Object[] LoadAll(string path, Type type)
         {
             var dir = Path.Combine(Engine.ResourcesRoot, path);
@@ -161,9 +158,7 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => data[key] = value;
         public static void SetString(string key, string value) => data[key] = value ?? "";
         public static bool HasKey(string key) => data.ContainsKey(key);
-        public static void DeleteKey(string key) => data.Remove(key);
         public static void DeleteAll() => data.Clear();
-        public static void Save() { }
 
         // File: one entry a line, "i|f|s <tab> key <tab> value", with \ \t \n \r escaped.
         internal static void Load(string path)
@@ -242,7 +237,6 @@ namespace UnityEngine
         public readonly Dictionary<string, string> Fields = new Dictionary<string, string>();
         public readonly List<Binary> Files = new List<Binary>();
         public void AddField(string fieldName, string value) => Fields[fieldName] = value ?? "";
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(CultureInfo.InvariantCulture));
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) =>
             Files.Add(new Binary { name = fieldName, data = contents, fileName = fileName, mimeType = mimeType });
     }

@@ -56,7 +56,6 @@ namespace UnityEngine
     {
         Vector3[] points = new Vector3[2];
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
-        public void SetVertexCount(int count) => positionCount = count;
         public void SetPosition(int index, Vector3 position) { if (index >= points.Length) positionCount = index + 1; points[index] = position; }
         public Vector3 GetPosition(int index) => points[index];
     }
@@ -101,7 +100,6 @@ namespace UnityEngine
         }
         public void AddClip(AnimationClip clip, string newName) => this[newName].clip = clip;
         public bool Play() { isPlaying = true; playing = clip?.name; return true; }
-        public bool Play(string animation) { isPlaying = true; playing = animation; return true; }
         public void Stop() { isPlaying = false; playing = null; }
     }
 

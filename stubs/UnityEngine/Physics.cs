@@ -49,7 +49,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
@@ -59,7 +58,6 @@ namespace UnityEngine
         public Vector3 position { get => transform.position; set => transform.position = value; }
         /// <summary>A force applied during one fixed step: velocity += force / mass * fixedDeltaTime.</summary>
         public void AddForce(Vector3 force) { if (!isKinematic) velocity += force / mass * Time.fixedDeltaTime; }
-        public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z));
         /// <summary>Sets the position at the next physics step.</summary>
         public void MovePosition(Vector3 position) => moveTo = position;
     }
@@ -84,14 +82,12 @@ namespace UnityEngine
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider?.transform;
         public Rigidbody rigidbody => collider?.attachedRigidbody;
@@ -216,11 +212,10 @@ namespace UnityEngine
                 if (Enter(ray, c.bounds, distance, out float t) && t < best)
                 {
                     best = t;
-                    hit = new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t), normal = -ray.direction };
+                    hit = new RaycastHit { collider = c, distance = t, point = ray.origin + ray.direction * t };
                 }
             return !(hit.collider is null);
         }
-        public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, float.PositiveInfinity);
 
         static bool Enter(Ray r, Bounds b, float max, out float t)
         {
