@@ -12,19 +12,11 @@ public static class Make
         return g;
     }
 
-    public static tk2dSprite Sprite(GameObject g, string sprite, float alpha = 1f)
-    {
-        var s = g.AddComponent<tk2dSprite>();
-        s.SetSprite(sprite);
-        s.color = new Color(1f, 1f, 1f, alpha);
-        return s;
-    }
-
     /// <summary>An object showing a sprite.</summary>
     public static GameObject Spr(string name, string sprite, GameObject parent, float x, float y, float z = 0, string tag = null)
     {
         var g = Obj(name, parent, x, y, z, tag);
-        Sprite(g, sprite);
+        g.AddComponent<tk2dSprite>().SetSprite(sprite);
         return g;
     }
 
@@ -59,16 +51,15 @@ public static class Make
         return r;
     }
 
-    /// <summary>A button: collider, sprite and ButtonScript sending Message (with Val) to target.</summary>
+    /// <summary>A button: collider, sprite and ButtonScript sending Message to target.</summary>
     public static GameObject Button(string name, string sprite, GameObject target, string message, GameObject parent,
-        float x, float y, float z = -1, string val = null, float w = 1.6f, float h = 1.2f)
+        float x, float y, float z = -1, float w = 1.6f, float h = 1.2f)
     {
         var g = sprite == null ? Obj(name, parent, x, y, z) : Spr(name, sprite, parent, x, y, z);
         Box(g, w, h);
         var b = g.AddComponent<ButtonScript>();
         b.Target = target;
         b.Message = message;
-        b.Val = val;
         return g;
     }
 

@@ -50,9 +50,9 @@ public static class Scenes
         m.Store = Store(mm);
         var rate = Obj("RateMe", null, 0, 0, 0, "RateMe");
         rate.AddComponent<RateMe>();
-        Button("ThreeButtonNo", "RateNo", rate, "ThreeButtonNo", rate, 12.5f, -9.3f, -3, null, 1.2f, 0.8f);
-        Button("ThreeButtonVote", "RateVote", rate, "ThreeButtonVote", rate, 14.5f, -9.3f, -3, null, 1.2f, 0.8f);
-        Button("ThreeButtonRecall", "RateLater", rate, "ThreeButtonRecall", rate, 16.5f, -9.3f, -3, null, 1.2f, 0.8f);
+        Button("ThreeButtonNo", "RateNo", rate, "ThreeButtonNo", rate, 12.5f, -9.3f, -3, 1.2f, 0.8f);
+        Button("ThreeButtonVote", "RateVote", rate, "ThreeButtonVote", rate, 14.5f, -9.3f, -3, 1.2f, 0.8f);
+        Button("ThreeButtonRecall", "RateLater", rate, "ThreeButtonRecall", rate, 16.5f, -9.3f, -3, 1.2f, 0.8f);
         m.RateMe = Engine.Prefab(rate);
         var flurry = new GameObject("Flurry");
         flurry.tag = "Flurry";
@@ -156,7 +156,7 @@ public static class Scenes
         for (int i = 1; i <= LevelsPerPage; i++)
         {
             int n = (page - 1) * LevelsPerPage + i;
-            var ball = Button("Ball" + n, null, mm, "Level", null, -14 + 3 * ((i - 1) % 5), 6 - 3 * ((i - 1) / 5), -1, null, 2, 2);
+            var ball = Button("Ball" + n, null, mm, "Level", null, -14 + 3 * ((i - 1) % 5), 6 - 3 * ((i - 1) / 5), -1, 2, 2);
             var sb = ball.AddComponent<SpriteBallController>();
             sb.Page = page;
             sb.Level = i;
@@ -360,8 +360,8 @@ public static class Scenes
         Box(conv, 7, 0.5f);
         conv.AddComponent<AudioSource>();
         conv.AddComponent<ConveyorScript>();
-        Button("ButtonLeft", "ConveyorButtonLeftRed", conv, "ChangeDirection", conv, -4.2f, -1.2f, -1, null, 1.2f, 1.2f);
-        Button("ButtonRight", "ConveyorButtonRight", conv, "ChangeDirection", conv, 4.2f, -1.2f, -1, null, 1.2f, 1.2f);
+        Button("ButtonLeft", "ConveyorButtonLeftRed", conv, "ChangeDirection", conv, -4.2f, -1.2f, -1, 1.2f, 1.2f);
+        Button("ButtonRight", "ConveyorButtonRight", conv, "ChangeDirection", conv, 4.2f, -1.2f, -1, 1.2f, 1.2f);
         BurstBox<DestroyBox>("ConveyorBox", null, 9.5f, -4.15f, 1.2f, 1.2f, true, explode);
 
         // Tutorial texts for the levels that TutorialController has a case for

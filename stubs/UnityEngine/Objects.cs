@@ -34,7 +34,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
         /// <summary>Takes effect at the end of the frame, or once `t` seconds of game time have passed.</summary>
         public static void Destroy(Object obj, float t = 0f) { if (!(obj is null)) Engine.ScheduleDestroy(obj, t); }
         public static void DontDestroyOnLoad(Object obj)
@@ -75,7 +74,6 @@ namespace UnityEngine
         {
             get { for (var t = transform; !(t is null); t = t.parentT) if (!t.go.active) return false; return true; }
         }
-        public int layer { get; set; }
 
         public void SetActive(bool value)
         {
@@ -122,14 +120,12 @@ namespace UnityEngine
         public Collider collider => GetComponent<Collider>();
         public Renderer renderer => GetComponent<Renderer>();
         public AudioSource audio => GetComponent<AudioSource>();
-        public Animation animation => GetComponent<Animation>();
 
         /// <summary>Active scene objects only, by name.</summary>
         public static GameObject Find(string name) =>
             Engine.objects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy);
         public static GameObject FindGameObjectWithTag(string tag) =>
             Engine.objects.FirstOrDefault(g => !g.destroyed && g.tag == tag && g.activeInHierarchy);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.objects.Where(g => !g.destroyed && g.tag == tag && g.activeInHierarchy).ToArray();
     }
@@ -160,7 +156,6 @@ namespace UnityEngine
         public Collider collider => go.collider;
         public Renderer renderer => go.renderer;
         public AudioSource audio => go.audio;
-        public Animation animation => go.animation;
     }
 
     /// <summary>Position and scale through the parent chain; rotation is only stored (Euler angles add up).</summary>
@@ -366,7 +361,7 @@ namespace UnityEngine
 
         static GameObject Copy(GameObject s, Transform parent, Dictionary<Object, Object> map, List<GameObject> made)
         {
-            var g = new GameObject(s.name) { tag = s.tag, active = s.active, layer = s.layer };
+            var g = new GameObject(s.name) { tag = s.tag, active = s.active };
             made.Add(g);
             map[s] = g;
             map[s.transform] = g.transform;
