@@ -12,7 +12,7 @@ public class Host
 {
     public const float Frame = 1f / 60f;
     public const string Commands = "wait SECONDS | click NAME | click X Y | drag NAME DY | key KEYCODE | "
-        + "message NAME METHOD [VALUE] | load SCENE | friend NAME | show [FILTER] | quit";
+        + "message NAME METHOD [VALUE] | load SCENE | friend NAME | score NAME POINTS | show [FILTER] | quit";
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
     readonly TextWriter _out;
 
@@ -79,6 +79,14 @@ public class Host
                 string id = FB.AddFriend(rest);
                 FB.FriendRequestsStar(id);
                 Say("friend " + rest + " (id " + id + ") sends a star request");
+                break;
+            case "score":
+                string name = string.Join(" ", w.Skip(1).Take(w.Length - 2));
+                int points = int.Parse(w[w.Length - 1], Inv);
+                if (name.Length == 0) throw new FormatException();
+                string friendId = FB.AddFriend(name);
+                FB.FriendPostsScore(friendId, points);
+                Say("friend " + name + " (id " + friendId + ") has posted a score of " + points);
                 break;
             case "show":
                 Show(w.Length > 1 ? rest : null);

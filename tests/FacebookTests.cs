@@ -39,11 +39,14 @@ public class FacebookTests
     public void AWinWhileLoggedInPostsTheScoreFillsTheFriendsWindowAndPostsAScreenshot()
     {
         Game.Start("MainMenu");
+        Game.Do("score Cid Day 100", "score Ann Lee 3000", "score Bob Stone 200");
         Game.Do("wait 1.2", "click Facebook", "wait 0.2", "load Level_003", "wait 0.2", "click SupportBox", "wait 9");
         var window = Game.Find("FriendsWindow");
         Assert.True(window.activeSelf);
-        Assert.Equal("Player\n", Game.Text("Name1"));
-        Assert.Equal(Globals.TotalScoreCount().ToString(), Game.Text("Score1"));
+        Assert.Equal(new[] { "Ann\n", "Player\n", "Bob\n" }, new[] { Game.Text("Name1"), Game.Text("Name2"), Game.Text("Name3") });
+        Assert.Equal(new[] { "3000", Globals.TotalScoreCount().ToString(), "200" },
+            new[] { Game.Text("Score1"), Game.Text("Score2"), Game.Text("Score3") });
+        Assert.False(Game.Logged("NullReferenceException"), "the panel has three rows only");
 
         Game.Do("click PostWall", "wait 0.3");
         Assert.Single(FB.Photos);

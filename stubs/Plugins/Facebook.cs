@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using UnityEngine;
 
@@ -121,6 +122,9 @@ public static class FB
         Requests.Add(new FBRequest { Id = NewId() + "_" + PlayerId, FromId = friendId, FromName = NameOf(friendId), ToId = PlayerId, ToName = PlayerName, Data = "add star", Message = "Here's a star for you" });
     }
 
+    /// <summary>That friend has posted this score to the game from their own device.</summary>
+    public static void FriendPostsScore(string friendId, int score) { scores[friendId] = score; }
+
     /// <summary>Tests: logged out, empty graph.</summary>
     public static void Reset()
     {
@@ -158,7 +162,12 @@ public static class FB
             return new FBResult(json.Serialize(me));
         }
         if (method == Facebook.HttpMethod.GET && path == FBSettings.AppId + "/scores")
-            return Data(scores.Select(s => new Dictionary<string, object> { { "score", s.Value }, { "user", User(s.Key) } }));
+        {
+            // Highest first, at most the number that the query's limit(N) names.
+            Match limit = Regex.Match(query, @"limit\((\d+)\)");
+            return Data(scores.OrderByDescending(s => s.Value).Take(limit.Success ? int.Parse(limit.Groups[1].Value) : scores.Count)
+                .Select(s => new Dictionary<string, object> { { "score", s.Value }, { "user", User(s.Key) } }));
+        }
         if (method == Facebook.HttpMethod.POST && path == "me/scores" && formData != null && formData.ContainsKey("score"))
         {
             scores[PlayerId] = int.Parse(formData["score"]);
