@@ -208,8 +208,12 @@ public class BaloonScript : MonoBehaviour
 			return;
 		}
 		
-		_blowFx.transform.position = new Vector3(transform.position.x,transform.position.y + _fxPosCorrection,transform.position.z);
-		_blowFx.SetActive(true);
+		// With no connected object Start made no burst effect, so the pop shows none.
+		if(_blowFx != null)
+		{
+			_blowFx.transform.position = new Vector3(transform.position.x,transform.position.y + _fxPosCorrection,transform.position.z);
+			_blowFx.SetActive(true);
+		}
 
 		if(Globals.SoundM != null)
 		{

@@ -219,14 +219,11 @@ public class ConveyorScript : EntityClass {
 
 	//OnCollisionExit method which is called when any collision of this object ends
 	void OnCollisionExit(Collision collision) {
-		//Iteration by the all contact points of the current collision
-		foreach (var pCont in collision.contacts) {
-			// The other collider can be gone by the time the contact ends, so null entries are
-			// skipped.
-			if(pCont.otherCollider != null) {
-				//Calling of the method which remove the object from the list of colliders that are moving by the conveyor
-				RemoveFromConveyor(pCont.otherCollider.transform);
-			}
+		// An ended collision carries no contact points, so the other collider is read from the
+		// collision itself. It can be gone by the time the contact ends, so then it is skipped.
+		if(collision.collider != null) {
+			//Calling of the method which remove the object from the list of colliders that are moving by the conveyor
+			RemoveFromConveyor(collision.collider.transform);
 		}
 	}
 

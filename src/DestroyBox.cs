@@ -69,7 +69,7 @@ public class DestroyBox : EntityClass
 		{
 			if (item.tag == "Untagged")
 			{
-				if (item.transform.parent.Equals(transform))
+				if (item.transform.parent == transform)
 				{
 					_sprite = item;
 					break;
@@ -192,12 +192,17 @@ public class DestroyBox : EntityClass
 			GameObject explodeEffect = (GameObject)Instantiate(Explode, new Vector3(transform.position.x, transform.position.y, _effectDepth), transform.localRotation);		
 			var ps = explodeEffect.GetComponent<ParticleSystem>();
 
-			var box = GetComponent<BoxCollider>();
-			Vector3 scale = box.size;
-			// Effect scale and emission follow the collider size: a 2 by 3 box emits 48 per
-			// second.
-			explodeEffect.transform.localScale = new Vector3(scale.x, scale.y, scale.z);
-			ps.emissionRate = scale.x * scale.y * _rateCoef;
+			// The collider found by GetCurrentCollider, which may sit on a child; another kind of
+			// collider left at BoxType keeps the effect prefab's own scale and rate.
+			var box = _currentCollider as BoxCollider;
+			if (box != null)
+			{
+				Vector3 scale = box.size;
+				// Effect scale and emission follow the collider size: a 2 by 3 box emits 48 per
+				// second.
+				explodeEffect.transform.localScale = new Vector3(scale.x, scale.y, scale.z);
+				ps.emissionRate = scale.x * scale.y * _rateCoef;
+			}
 
 			// disable object collider, that won't be triggered twice
 			_currentCollider.enabled = false;

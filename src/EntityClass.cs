@@ -197,12 +197,12 @@ public class EntityClass : MonoBehaviour
         if (!CollisionDetectEnabled)
             return;
 
-        foreach (ContactPoint contact in collisionInfo.contacts)
+        // A collision that ends carries no contact points, so the other collider is read from the
+        // collision itself.
+        Collider other = collisionInfo.collider;
+        if (other != null)
         {
-            if (contact.otherCollider == null)
-                continue;
-
-            switch (contact.otherCollider.tag)
+            switch (other.tag)
             {
                 case "Player":
                     CurrentCollision.Remove(CollisionType.Player);

@@ -411,7 +411,7 @@ public class LevelManager : MonoBehaviour {
 			Globals.FinishOpened=false;
 		}
 		
-		if(Globals.FinishOpened)
+		if(Globals.FinishOpened && Store != null)
 			Store.SetActive(false);
 		
 		
@@ -665,7 +665,7 @@ public class LevelManager : MonoBehaviour {
 			_isWin ? "Win": "Fail",
 			_difficulty.ToString(),
 			_score.ToString(),
-			Globals.LState[Globals.CurrentLevel].Tries.ToString(),
+			Globals.LState[Globals.CurrentLevel-1].Tries.ToString(),
 			_difficultyStar.ToString(),
 			"empty",
 			"empty",

@@ -26,8 +26,7 @@ public class MusicManager : MonoBehaviour
         {
             audio.clip = MusicTrack;
             audio.loop = true;
-            // This volume is replaced straight away by Mute, which sets either 0 or 1, so
-            // MusicVolume does not stay in effect.
+            // Mute sets this volume again straight away, or 0 when muted.
             audio.volume = Settings.MusicVolume;
             audio.Play();
             _alreadyPlay = true;
@@ -46,7 +45,7 @@ public class MusicManager : MonoBehaviour
         }
         else
         {
-            audio.volume = 1f;
+            audio.volume = Settings.MusicVolume;
         }
     }
 

@@ -239,7 +239,7 @@ public class LevelTests
         Game.StartLevel(4);
         Assert.All(Enum.GetValues(typeof(Globals.Sounds)).Cast<Globals.Sounds>(), s => Assert.True(Globals.SoundsLib.ContainsKey(s)));
         var music = Globals.MusicManager.audio;
-        Assert.True(music.loop && music.isPlaying && music.volume == 1);
+        Assert.True(music.loop && music.isPlaying && music.volume == Settings.MusicVolume);
         var sm = Globals.SoundM;
         Game.Do("wait 0.5");
         Engine.Sounds.Clear();
@@ -258,7 +258,7 @@ public class LevelTests
         Game.Do("click GameMenu", "wait 1", "click MusicOffOn", "wait 0.2");
         Assert.Equal(0, music.volume);
         Game.Do("click MusicOffOn", "wait 0.2");
-        Assert.Equal(1, music.volume);
+        Assert.Equal(Settings.MusicVolume, music.volume);
     }
 
     [Fact]
@@ -358,5 +358,50 @@ public class LevelTests
         Assert.Equal(1, Bonuses());
         Game.Do("click BatutLedge");
         Assert.Equal(1, Bonuses());
+    }
+
+    [Fact]
+    public void BoxesWithTheirSpriteOrColliderElsewhereBurstAndABalloonCarryingNothingPops()
+    {
+        Game.StartLevel(4);
+        var explode = Game.Get<DestroyBox>("Crate").Explode;
+        var plain = Make.Mesh("PlainBox", "BoxWood", null, -12, 5.5f);
+        Make.Box(plain, 1.2f, 1.2f);
+        plain.AddComponent<DestroyBox>().Explode = explode;
+        var outer = Make.Obj("OuterBox", null, 12, 5.5f);
+        Make.Box(Make.Mesh("InnerBox", "BoxWood", outer, 0, 0), 1.2f, 1.2f);
+        outer.AddComponent<DestroyBox>().Explode = explode;
+        var loose = Make.Obj("LooseBalloon", null, -2, 7);
+        Make.Box(Make.Obj("LooseBody", loose, 0, 0), 1.2f, 1.6f);
+        loose.AddComponent<BaloonScript>();
+        Game.Do("wait 0.1", "click PlainBox", "click InnerBox", "click LooseBody", "wait 0.6");
+        Assert.True(Game.Find("PlainBox") == null && Game.Find("OuterBox") == null && Game.Find("LooseBalloon") == null);
+        Assert.Equal(125, Bonus());
+        Assert.False(Game.Logged("NullReferenceException"));
+    }
+
+    [Fact]
+    public void WhatLeavesTheShelfOrTheConveyorIsLetGoAndTheFinishWindowNeedsNoStore()
+    {
+        Game.StartLevel(4);
+        Game.Do("click SupportBox", "wait 1.5");
+        var santa = Game.Get<PlayerScript>("Santa");
+        Assert.Contains(EntityClass.CollisionType.Target, santa.CurrentCollision);
+        santa.rigidbody.isKinematic = true;
+        santa.rigidbody.velocity = Vector3.zero;
+        santa.transform.position = new Vector3(-12, 4, 0);
+        Game.Do("wait 5");
+        Assert.DoesNotContain(EntityClass.CollisionType.Target, santa.CurrentCollision);
+        Assert.False(LevelManager.Instance.IsWin);
+
+        float x = At("ConveyorBox").x;
+        Assert.True(x > 16 && At("ConveyorBox").y < -7);
+        Game.Do("wait 1");
+        Assert.Equal(x, At("ConveyorBox").x, 2);
+
+        LevelManager.Instance.Store = null;
+        Game.Find("FinishWindow").SetActive(true);
+        Game.Do("wait 0.1");
+        Assert.False(Game.Logged("NullReferenceException"));
     }
 }

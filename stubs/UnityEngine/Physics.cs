@@ -157,8 +157,8 @@ namespace UnityEngine
             foreach (var (a, b, msg) in events)
             {
                 bool trig = msg.StartsWith("OnTrigger");
-                Deliver(a, msg, trig ? (object)b : Hit(a, b));
-                Deliver(b, msg, trig ? (object)a : Hit(b, a));
+                Deliver(a, msg, trig ? (object)b : Hit(a, b, msg));
+                Deliver(b, msg, trig ? (object)a : Hit(b, a, msg));
             }
         }
 
@@ -182,7 +182,8 @@ namespace UnityEngine
             if (v[axis] * sign < 0) { v[axis] = 0; r.velocity = v; }
         }
 
-        static Collision Hit(Collider self, Collider other)
+        /// <summary>As in the engine, the collision that ends (OnCollisionExit) carries no contact points.</summary>
+        static Collision Hit(Collider self, Collider other, string msg)
         {
             var ra = self.attachedRigidbody; var rb = other.attachedRigidbody;
             var point = other.Dead ? self.transform.position : (self.transform.position + other.transform.position) * 0.5f;
@@ -190,7 +191,8 @@ namespace UnityEngine
             {
                 collider = other,
                 relativeVelocity = (ra?.velocity ?? Vector3.zero) - (rb?.velocity ?? Vector3.zero),
-                contacts = new[] { new ContactPoint { thisCollider = self, otherCollider = other, point = point } },
+                contacts = msg == "OnCollisionExit" ? new ContactPoint[0]
+                    : new[] { new ContactPoint { thisCollider = self, otherCollider = other, point = point } },
             };
         }
 
