@@ -29,7 +29,7 @@ public class CloudGenerator : MonoBehaviour
 	private float _cloudDepth;
 
 	// if false, the generator object is deactivated on start
-	private bool _activated;
+	private bool _activated = true;
 
 	// Use this for initialization
 	void Start () 
@@ -54,7 +54,7 @@ public class CloudGenerator : MonoBehaviour
 		if (_timer + _delay < Time.time)
 		{
 			SetTime();
-			int index = Random.Range(0, Clouds.Length-1);
+			int index = Random.Range(0, Clouds.Length);
 			Vector3 randomPosition = new Vector3(Random.Range(MinPosX, MaxPosX), Random.Range(MinPosY, MaxPosY), _cloudDepth);
 			GameObject cloud = (GameObject)Instantiate(Clouds[index], Vector3.zero, Quaternion.identity);
 

@@ -9,7 +9,7 @@ public class SceneEffectsTests
     {
         Game.Start("MainMenu");
         Game.Do("wait 0.1");
-        Assert.False(Game.Find("CloudGenerator").activeSelf);
+        Assert.True(Game.Find("CloudGenerator").activeSelf);
         Assert.Equal(Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height, 0)).x, Game.Find("CodeTopLeft").transform.position.x, 3);
         uint id = (uint)SystemInfo.deviceUniqueIdentifier.GetHashCode();
         Assert.Equal((byte)(id >> 16), ((Color32)Game.Get<tk2dSprite>("CodeTopLeft").color).r);
@@ -25,6 +25,7 @@ public class SceneEffectsTests
         Assert.Equal(0.3f, Game.Get<tk2dSprite>("TitleGlow").color.a);
         Assert.Equal(2, Game.Get<tk2dSprite>("Title").scale.y);
         Assert.Equal(cloudX + 0.5f * 5, Game.Find("Cloud1").transform.position.x, 1);
+        Assert.NotNull(Game.Find("Cloud(Clone)"));
         Assert.False(Game.Get<SnowController>("Snow").enabled);
         Assert.Null(Game.Find("Sparkle"));
         Assert.True(Game.Find("SecretButton").GetComponent<Collider>().enabled);
