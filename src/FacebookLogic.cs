@@ -32,6 +32,8 @@ public class FacebookLogic : MonoBehaviour
 
     private bool isInit;
 
+    private bool profileRetried;
+
     private string lastResponse = string.Empty;
 
     private string status = "Ready";
@@ -208,8 +210,9 @@ public class FacebookLogic : MonoBehaviour
         }
         else
         {
+            // The reply to a DELETE is "true", not a request list, so apprequests is kept for the
+            // requests still on the slider.
             Debug.Log(result.Text);
-            apprequests = (Util.DeserializeJSONApprequests(result.Text));
         }
     }
 
@@ -218,6 +221,7 @@ public class FacebookLogic : MonoBehaviour
         Debug.Log("Logged in. ID: " + FB.UserId);
 
         // Request player info and friends
+        profileRetried = false;
         FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", Facebook.HttpMethod.GET, CallbackOnLoggedIn);
         // Runs alongside the profile request; the two callbacks do not depend on each other.
         QueryScores();
@@ -228,8 +232,12 @@ public class FacebookLogic : MonoBehaviour
         if (result.Error != null)
         {
             FbDebug.Error(result.Error);
-            // Let's just try again
-            FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", Facebook.HttpMethod.GET, CallbackOnLoggedIn);
+            // Let's just try again, once a login
+            if (!profileRetried)
+            {
+                profileRetried = true;
+                FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", Facebook.HttpMethod.GET, CallbackOnLoggedIn);
+            }
             return;
         }
 
@@ -467,6 +475,7 @@ public class FacebookLogic : MonoBehaviour
         tex.Apply();
 
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
 
         var wwwForm = new WWWForm();
         // The PNG is sent as a multipart form file with an empty caption.

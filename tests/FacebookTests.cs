@@ -9,7 +9,9 @@ public class FacebookTests
     {
         Game.Start("MainMenu");
         string ann = FB.AddFriend("Ann Lee");
+        string bob = FB.AddFriend("Bob Stone");
         FB.FriendRequestsStar(ann);
+        FB.FriendRequestsStar(bob);
         Game.Do("wait 1.2", "click Facebook", "wait 0.2");
         Assert.True(FB.IsLoggedIn);
         Assert.Equal(Color.white, Game.Get<tk2dSprite>("Facebook").color);
@@ -27,6 +29,9 @@ public class FacebookTests
         Assert.Equal(1, PlayerPrefs.GetInt("CountStarFB"));
         Assert.DoesNotContain(FB.Requests, r => r.FromId == ann);
         Assert.Contains(FB.Requests, r => r.ToId == ann && r.Data == "add star");
+        Game.Do("click RequestButton", "wait 0.3");
+        Assert.Equal(2, Globals.CountStarFB);
+        Assert.Contains(FB.Requests, r => r.ToId == bob && r.Data == "add star");
 
         Game.Do("click CloseRequests", "wait 0.2");
         Assert.False(slider.activeSelf);
