@@ -167,10 +167,9 @@ public class MenuManagerScript : MonoBehaviour
             TotalScore.text = "All score  " + Globals.TotalScoreCount().ToString();
             TotalScore.Commit();
 
-            // A strictly greater test: a star count exactly equal to StarsToNextLevels leaves the
-            // counter and arrow box visible, while NextLevels already lets the player through at
-            // that count.
-            if (starCount > Settings.StarsToNextLevels)
+            // At StarsToNextLevels or more the counter and arrow box go, as NextLevels lets the
+            // player through at that count.
+            if (starCount >= Settings.StarsToNextLevels)
             {
                 // StarsToNextLevel is used here without the null check made above, so it must be
                 // assigned whenever TotalStars logic runs.
