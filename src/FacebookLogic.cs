@@ -210,9 +210,10 @@ public class FacebookLogic : MonoBehaviour
         }
         else
         {
+            Debug.Log(result.Text);
             // The reply to a DELETE is "true", not a request list, so apprequests is kept for the
             // requests still on the slider.
-            Debug.Log(result.Text);
+            lastResponse = "Success Response:\n" + result.Text;
         }
     }
 
