@@ -233,7 +233,7 @@ public class BaloonScript : MonoBehaviour
 		}
 
         // Each pop is worth 25 points.
-        LevelManager.Instance.AddScore(25);
+        LevelManager.Instance.AddScore(Settings.BaloonDestroyScore);
 
 		Destroy(gameObject);
 	}

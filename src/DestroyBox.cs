@@ -45,7 +45,7 @@ public class DestroyBox : EntityClass
 
 		// At aspect 1.777778 the limit is 35 units, at 4:3 it is 26.25, each widened by half the
 		// mesh width.
-		_border = 35.0f * Camera.main.aspect / 1.777778f;
+		_border = Settings.Border16x9 * Camera.main.aspect / Settings.Aspect16x9;
 		_border += base.GetComponentInChildren<MeshRenderer>().bounds.size.x / 2;
 
 
@@ -139,7 +139,7 @@ public class DestroyBox : EntityClass
 		// spawns one of Bonus[0..6], so Bonus needs seven entries.
 		Globals.BonusCounter++;
 
-		int maxBonusCounterValue = 10;
+		int maxBonusCounterValue = Settings.BonusSpan;
 		if (Settings.DoubleBonus) 
 			maxBonusCounterValue/=2;
 		if (Globals.BonusCounter >= maxBonusCounterValue)
@@ -220,7 +220,7 @@ public class DestroyBox : EntityClass
 
 		// generate bonus
 		BonusGen();
-		LevelManager.Instance.AddScore(50);
+		LevelManager.Instance.AddScore(Settings.BoxDestroyScore);
 
 		// Removal waits 0.525 s, past the 0.35 s fade.
 		_onDestroy = true;

@@ -239,12 +239,12 @@ public class EntityClass : MonoBehaviour
             // Zeroing vertical speed first makes every bounce start the same, however fast the
             // body fell. Scaling by mass gives the same upward change in speed for any mass.
             rigidbody.velocity = new Vector3(rigidbody.velocity.x, 0, rigidbody.velocity.z);
-            rigidbody.AddForce(new Vector3(rigidbody.velocity.x, 2000 * rigidbody.mass, rigidbody.velocity.z));
+            rigidbody.AddForce(new Vector3(rigidbody.velocity.x, Settings.BatutPowerCoef * rigidbody.mass, rigidbody.velocity.z));
             if (Globals.SoundM != null)
                 Globals.SoundM.PlaySound(Globals.Sounds.Batut);
 
             // Each trampoline contact adds 10 points.
-            LevelManager.Instance.AddScore(10);
+            LevelManager.Instance.AddScore(Settings.BatutBounceScore);
         }
     }
 

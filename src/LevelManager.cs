@@ -57,7 +57,7 @@ public class LevelManager : MonoBehaviour {
 	/// Every level starts from 1000 points, and the score only falls with time. The score must stay
 	/// above zero on the first frame, or ScoreCount fails the level at once.
 	/// </summary>
-	private int _score  = 1000;
+	private int _score  = Settings.StartScore;
 	private int _starCount = 0;
 	
 	private List<GameObject> _hints = new List<GameObject>();
@@ -328,7 +328,7 @@ public class LevelManager : MonoBehaviour {
 							// Each revealed hint costs one hint from the stock and adds 250 bonus
 							// points to the score. It also marks this level as hinted in
 							// PlayerPrefs.
-							AddScore(250);
+							AddScore(Settings.HintScore);
 							
 							Settings.HintsCount--;
 							PlayerPrefs.SetInt("HintUsed" + Globals.CurrentLevel.ToString(),1);
@@ -525,7 +525,7 @@ public class LevelManager : MonoBehaviour {
 		{
 			// Example: with a coefficient of 10, after 30 s and one hint, the score is 1000 - 300
 			// + 250 = 950.
-			_score = 1000 - (int)((_localTime * Settings.ScoreDecreaseCoef)) + _additionalScore;
+			_score = Settings.StartScore - (int)((_localTime * Settings.ScoreDecreaseCoef)) + _additionalScore;
 		}
 		else
 		{

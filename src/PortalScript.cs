@@ -62,7 +62,7 @@ public class PortalScript : MonoBehaviour
             }
 
             // Each teleport adds 20 points.
-            LevelManager.Instance.AddScore(20);
+            LevelManager.Instance.AddScore(Settings.TeleportScore);
         }
         else
         {

@@ -11,11 +11,11 @@ public static class Settings
 	public const int TntDestroyScore = 75;
 	public const int BatutBounceScore = 10;
 	public const int TeleportScore = 20;
-	public const int StarScore = 200;
-	public const int HintScore = 250;
 	/// <summary>
 	/// Scores are whole points; StarScore is added once per collected star.
 	/// </summary>
+	public const int StarScore = 200;
+	public const int HintScore = 250;
 	public const int StartScore = 1000;
 	public const int HintsLot = 10;
 	public const int PremiumHintsLot = 20;
