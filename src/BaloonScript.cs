@@ -58,9 +58,7 @@ public class BaloonScript : MonoBehaviour
 		ConnectedObject.rigidbody.angularDrag = _connectedAngularDrag;
 		ConnectedObject.rigidbody.drag = _connectedDrag;
 		
-		GameObject baloon = transform.GetChild(0).gameObject;
-		
-		Animation anim = baloon.GetComponent<Animation>();
+		Animation anim = transform.GetChild(0).gameObject.GetComponent<Animation>();
 		// Runs the balloon child's default clip at 1% speed.
 		anim[anim.clip.name].speed = 0.01f;
 		

@@ -64,8 +64,7 @@ public class DestroyBox : EntityClass
 	protected void GetCurrentSprite()
 	{
 		// Prefers an untagged sprite that is a direct child, then the object's own sprite.
-		var components = GetComponentsInChildren<tk2dSprite>();
-		foreach (var item in components)
+		foreach (var item in GetComponentsInChildren<tk2dSprite>())
 		{
 			if (item.tag == "Untagged")
 			{
@@ -200,7 +199,7 @@ public class DestroyBox : EntityClass
 				Vector3 scale = box.size;
 				// Effect scale and emission follow the collider size: a 2 by 3 box emits 48 per
 				// second.
-				explodeEffect.transform.localScale = new Vector3(scale.x, scale.y, scale.z);
+				explodeEffect.transform.localScale = scale;
 				ps.emissionRate = scale.x * scale.y * _rateCoef;
 			}
 

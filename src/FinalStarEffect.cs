@@ -21,7 +21,7 @@ public class FinalStarEffect : MonoBehaviour {
         StarEffect.SetActive(true);
         // Spawned at this object's position with no rotation.
         Instantiate(StarBlowEffect, 
-            new Vector3(transform.position.x,transform.position.y, transform.position.z),Quaternion.identity);
+            transform.position,Quaternion.identity);
 
     }
 }

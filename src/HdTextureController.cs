@@ -15,8 +15,7 @@ public class HdTextureController : MonoBehaviour
 
         // The image is stored as raw bytes in a TextAsset; LoadImage resizes the texture to the
         // decoded image. The resource must exist at TexturePath.
-        Object obj = Resources.Load(TexturePath, typeof(TextAsset));
-        var texAsset = obj as TextAsset;
+        var texAsset = Resources.Load(TexturePath, typeof(TextAsset)) as TextAsset;
         var t = new Texture2D(2048, 2048, TextureFormat.RGB24, false);
         t.LoadImage(texAsset.bytes);
         renderer.material.mainTexture = t;
