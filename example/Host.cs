@@ -69,7 +69,7 @@ public class Host
                 if (w[1].StartsWith("Level_") && int.TryParse(w[1].Substring(6), out int n))
                 {
                     Globals.CurrentLevel = n;
-                    Globals.LevelsPage = (n - 1) / Globals.LevelsPagesCount + 1;
+                    Globals.LevelsPage = (n - 1) / Globals.LevelsPerPage + 1;
                 }
                 else if (w[1].StartsWith("LevelsMenuR") && int.TryParse(w[1].Substring(11), out int page))
                     Globals.LevelsPage = page;

@@ -52,11 +52,11 @@ public class ColorCodeController : MonoBehaviour
 	private Color UIntToColor(uint color)
 	{
 		byte a = (byte)(color >> 24);
-		byte b = (byte)(color >> 16);
+		byte r = (byte)(color >> 16);
 		byte g = (byte)(color >> 8);
-		byte r = (byte)(color >> 0);
+		byte b = (byte)(color >> 0);
 
-		return new Color32(b, g, r, 255);
+		return new Color32(r, g, b, 255);
 	}
 
 	private uint ColorToUInt(Color32 color)

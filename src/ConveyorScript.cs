@@ -203,17 +203,17 @@ public class ConveyorScript : EntityClass {
 	}
 
 	//Method which makes the physical moving of the transferred Rigidbody object
-	void TranslatePhysObject(Rigidbody rigbody, Vector3 dir) {
-		rigbody.MovePosition(dir);
+	void TranslatePhysObject(Rigidbody body, Vector3 targetPosition) {
+		body.MovePosition(targetPosition);
 	}
 
 
 	//OnCollisionEnter method which is called when any collision is founded for this object
 	void OnCollisionEnter(Collision collision) {
 		//Iteration by the all contact points of the current collision
-		foreach (var pCont in collision.contacts) {
+		foreach (var contact in collision.contacts) {
 			//Calling of the method which add the object to the list of colliders that are moving by the conveyor
-			AddToConveyor(pCont.otherCollider.transform);
+			AddToConveyor(contact.otherCollider.transform);
 		}
 	}
 

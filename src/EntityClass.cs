@@ -15,7 +15,7 @@ public class EntityClass : MonoBehaviour
     private List<CollisionType> _currentCollision = new List<CollisionType>();
 
     private bool _triggerReact;
-    private bool _CollisionDetectEnabled;
+    private bool _collisionDetectEnabled;
     private float _touchDelay = 0.15f;
     private bool _touchPlaying;
     public GameObject Explode;
@@ -127,12 +127,12 @@ public class EntityClass : MonoBehaviour
     {
         get
         {
-            return _CollisionDetectEnabled;
+            return _collisionDetectEnabled;
         }
 
         set
         {
-            _CollisionDetectEnabled = value;
+            _collisionDetectEnabled = value;
         }
     }
 
@@ -251,7 +251,7 @@ public class EntityClass : MonoBehaviour
     /// <summary>
     /// Ignores trigger contacts for delay seconds, then turns reactions back on.
     /// </summary>
-    private IEnumerator TrigerReactRecover(float delay)
+    private IEnumerator TriggerReactRecover(float delay)
     {
         TriggerReact = false;
         yield return new WaitForSeconds(delay);

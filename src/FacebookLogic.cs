@@ -341,8 +341,7 @@ public class FacebookLogic : MonoBehaviour
         // The message is overwritten on every call, so FriendSelectorMessage holds whatever the
         // last call set.
         this.FriendSelectorMessage = "Send me a star, please";
-        string filters = this.FriendSelectorFilters;
-        FB.AppRequest(this.FriendSelectorMessage, null, filters, null, null, this.FriendSelectorData, this.FriendSelectorTitle, this.Callback);
+        FB.AppRequest(this.FriendSelectorMessage, null, this.FriendSelectorFilters, null, null, this.FriendSelectorData, this.FriendSelectorTitle, this.Callback);
     }
 
     public void CallAppRequestAsFriendID(string id)
@@ -417,24 +416,23 @@ public class FacebookLogic : MonoBehaviour
             {
                 var entry = (Dictionary<string, object>)score;
                 var user = (Dictionary<string, object>)entry["user"];
-                // Despite its name, this holds the user's display name, not the id.
-                string userId = (string)user["name"];
+                string fullName = (string)user["name"];
 
                 // Keeps the first word only: "Ann Lee" becomes "Ann\n".
-                string name = userId.Split(' ')[0] + "\n";
-                string scoreMy = string.Empty + entry["score"];
+                string name = fullName.Split(' ')[0] + "\n";
+                string scoreText = string.Empty + entry["score"];
 
 
-                Debug.Log(string.Empty + name + "      " + scoreMy);
-                tk2dTextMesh _name = objWindow.transform.Find("Name" + (i + 1)).GetComponent<tk2dTextMesh>();
+                Debug.Log(string.Empty + name + "      " + scoreText);
+                tk2dTextMesh nameMesh = objWindow.transform.Find("Name" + (i + 1)).GetComponent<tk2dTextMesh>();
                 objWindow.transform.Find("Name" + (i + 1)).gameObject.SetActive(true);
-                _name.text = name;
-                _name.Commit();
+                nameMesh.text = name;
+                nameMesh.Commit();
 
-                tk2dTextMesh _scoreMy = objWindow.transform.Find("Score" + (i + 1)).GetComponent<tk2dTextMesh>();
+                tk2dTextMesh scoreMesh = objWindow.transform.Find("Score" + (i + 1)).GetComponent<tk2dTextMesh>();
                 objWindow.transform.Find("Score" + (i + 1)).gameObject.SetActive(true);
-                _scoreMy.text = scoreMy;
-                _scoreMy.Commit();
+                scoreMesh.text = scoreText;
+                scoreMesh.Commit();
 
                 Material material = objWindow.transform.Find("Quad" + (i + 1)).GetComponent<Renderer>().material;
                 objWindow.transform.Find("Quad" + (i + 1)).gameObject.SetActive(true);

@@ -20,7 +20,7 @@ public static class Globals
     
     public static bool HDversion = false;
     public static bool EnableAdMob = true;
-    public static int LevelsPagesCount = 20;
+    public static int LevelsPerPage = 20;
     public static int LevelsPage = 1;
     public static int CurrentLevel = 1;
 
@@ -141,8 +141,7 @@ public static class Globals
     /// </summary>
     public static string GetSpriteName(tk2dAnimatedSprite Sprite)
     {
-        tk2dSpriteDefinition[] defs = Sprite.Collection.spriteDefinitions;
-        return defs[Sprite.spriteId].name;
+        return Sprite.Collection.spriteDefinitions[Sprite.spriteId].name;
     }
 
     /// <summary>
@@ -174,7 +173,7 @@ public static class Globals
     /// <summary>
     /// Calls made while LevelLoading is set return at once; this method never clears the flag.
     /// </summary>
-    static public IEnumerator LoadScene(string sceneName, float delay, bool asyn)
+    static public IEnumerator LoadScene(string sceneName, float delay, bool useAsync)
     {
         if (LevelLoading)
             yield break;
@@ -185,7 +184,7 @@ public static class Globals
         Resources.UnloadUnusedAssets();
         yield return new WaitForSeconds(delay);
         
-        if (asyn)
+        if (useAsync)
         {
             Application.LoadLevelAsync(sceneName);
         }
@@ -201,7 +200,7 @@ public static class Globals
 
         // Page p covers indices (p-1)*20 to p*20-1, so page 3 is 40 to 59. With 180 levels,
         // LevelsPage must be 1 to 9 and those entries non-null.
-        for (int i = (LevelsPage - 1) * LevelsPagesCount; i < LevelsPage * LevelsPagesCount; i++)
+        for (int i = (LevelsPage - 1) * LevelsPerPage; i < LevelsPage * LevelsPerPage; i++)
             ret += LState[i].Stars;
 
         return ret;     
@@ -212,7 +211,7 @@ public static class Globals
     /// </summary>
     public static bool CheckIsPageClear()
     {
-        for (int i = (LevelsPage - 1) * LevelsPagesCount; i < LevelsPage * LevelsPagesCount; i++)
+        for (int i = (LevelsPage - 1) * LevelsPerPage; i < LevelsPage * LevelsPerPage; i++)
         {
             if (!LState[i].Cleared)
                 return false;

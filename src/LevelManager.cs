@@ -157,10 +157,10 @@ public class LevelManager : MonoBehaviour {
 				TextAsset asset = Resources.Load("Textures/Background" + ((Globals.LevelsPage%Settings.BackgroundsCount) + 1)
 				, typeof(TextAsset)) as TextAsset;
 				
-				Texture2D text = new Texture2D(1366, 768);
-				text.LoadImage(asset.bytes);
+				Texture2D texture = new Texture2D(1366, 768);
+				texture.LoadImage(asset.bytes);
 				
-				background.renderer.material.mainTexture = text;
+				background.renderer.material.mainTexture = texture;
 			
 			
 			
@@ -433,7 +433,7 @@ public class LevelManager : MonoBehaviour {
 		if(Input.GetKeyDown (KeyCode.T))
 		{
 			
-			int nextLevelPage = Globals.CurrentLevel/Globals.LevelsPagesCount + 1;
+			int nextLevelPage = Globals.CurrentLevel/Globals.LevelsPerPage + 1;
 			Debug.Log("next level page: " + nextLevelPage);
 			Debug.Log("this page: " + Globals.LevelsPage);
 		}

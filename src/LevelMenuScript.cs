@@ -90,7 +90,7 @@ public class LevelMenuScript : MonoBehaviour {
 		
 		// Integer division gives the page of the next level. For example, with 15 levels per page,
 		// finishing level 15 gives page 2.
-		int nextLevelPage = Globals.CurrentLevel/Globals.LevelsPagesCount + 1;
+		int nextLevelPage = Globals.CurrentLevel/Globals.LevelsPerPage + 1;
 		Debug.Log("next level page: " + nextLevelPage);
 		Debug.Log("current level page: " + Globals.LevelsPage);
 		// Pages past 3, and past 6, need their episode unlocked unless this is the HD version.
@@ -123,7 +123,7 @@ public class LevelMenuScript : MonoBehaviour {
 		CameraFade.StartAlphaFade(Settings.FadeColor, false, Settings.FadeDuration, Settings.FadeDelay);
 		Globals.CurrentLevel++;
 		// Example: moving to level 16 with 15 levels per page gives (16-1)/15+1 = 2.
-		Globals.LevelsPage = (Globals.CurrentLevel - 1)/Globals.LevelsPagesCount + 1;
+		Globals.LevelsPage = (Globals.CurrentLevel - 1)/Globals.LevelsPerPage + 1;
 		StartCoroutine(Globals.LoadScene("Level_" + Globals.CurrentLevel.ToString().PadLeft(3, '0'), _loadingDelay, false));
 	}
 	

@@ -108,10 +108,10 @@ public class MenuManagerScript : MonoBehaviour
 
         // если на текущей странице все уровни пройдены то зажигаем елку звездой
         bool allClear = true;
-        // Page p covers indices (p-1)*LevelsPagesCount up to p*LevelsPagesCount-1; with 10 per
+        // Page p covers indices (p-1)*LevelsPerPage up to p*LevelsPerPage-1; with 10 per
         // page, page 2 checks levels 10 to 19. LState must hold at least
-        // LevelsPage*LevelsPagesCount entries.
-        for (int i = (Globals.LevelsPage - 1) * Globals.LevelsPagesCount; i < Globals.LevelsPage * Globals.LevelsPagesCount; i++)
+        // LevelsPage*LevelsPerPage entries.
+        for (int i = (Globals.LevelsPage - 1) * Globals.LevelsPerPage; i < Globals.LevelsPage * Globals.LevelsPerPage; i++)
         {
             if (!Globals.LState[i].Cleared)
             {
@@ -121,12 +121,12 @@ public class MenuManagerScript : MonoBehaviour
         }
         if (allClear)
         {
-            GameObject _treeStar = GameObject.Find("TreeStar");
-            GameObject _Garland = GameObject.Find("Garland");
-            if (_treeStar != null)
-                _treeStar.GetComponent<tk2dSprite>().color = Color.white;
-            if (_Garland != null)
-                _Garland.GetComponent<tk2dSprite>().color = Color.white;
+            GameObject treeStar = GameObject.Find("TreeStar");
+            GameObject garland = GameObject.Find("Garland");
+            if (treeStar != null)
+                treeStar.GetComponent<tk2dSprite>().color = Color.white;
+            if (garland != null)
+                garland.GetComponent<tk2dSprite>().color = Color.white;
         }
 
         // стрелки влево\вправо
@@ -452,7 +452,7 @@ public class MenuManagerScript : MonoBehaviour
             return;
 
         // Stops at the last page: with 90 levels and 10 per page, page 9 cannot move forward.
-        if (Globals.LevelsPage < Globals.MaxLevels / Globals.LevelsPagesCount)
+        if (Globals.LevelsPage < Globals.MaxLevels / Globals.LevelsPerPage)
         {
             // check open page
             if (!Globals.CheckIsPageClear())

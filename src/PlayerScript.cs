@@ -100,8 +100,7 @@ public class PlayerScript : EntityClass {
                                 val*=1f;
                             else
                                 val*=-1f;
-                            Vector3 dir=new Vector3(val, pivot.position.y, 0f);                            
-                            bodyPart.AddForce(dir);
+                            bodyPart.AddForce(new Vector3(val, pivot.position.y, 0f));
                         }
                         // Disabling this object stops its Update, so nothing more is handled after
                         // the fall.
@@ -202,15 +201,15 @@ public class PlayerScript : EntityClass {
     
     private IEnumerator BonusMagnet()
     {
-        GameObject _randomStar = GameObject.FindGameObjectWithTag("Star");
+        GameObject star = GameObject.FindGameObjectWithTag("Star");
         // The tag is removed so a second magnet picks a different star. This throws if no star
         // with the tag is left.
-        _randomStar.tag = "Untagged";
+        star.tag = "Untagged";
 
         // The loop runs until the star is destroyed, presumably when Santa collects it.
-        while (_randomStar != null)
+        while (star != null)
         {
-            _randomStar.transform.position = Vector3.Lerp(_randomStar.transform.position, this.transform.position,
+            star.transform.position = Vector3.Lerp(star.transform.position, this.transform.position,
                 Time.deltaTime * Settings.MagnetPower);
             yield return new WaitForEndOfFrame();
         }

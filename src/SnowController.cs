@@ -9,12 +9,12 @@ public class SnowController : MonoBehaviour {
     public ParticleSystem[] Snow;
     private int _targetFps = 60;
     private float _disableTime = 5;
-    private List<int> _snowRate = new List<int>();
+    private List<int> _baseMaxParticles = new List<int>();
 
     // Use this for initialization
 	void Start () {
 		for (int i = 0; i < Snow.Length; i++)
-            _snowRate.Add(Snow[i].maxParticles);
+            _baseMaxParticles.Add(Snow[i].maxParticles);
         StartCoroutine(DisableController());
 	}
 
@@ -24,7 +24,7 @@ public class SnowController : MonoBehaviour {
         float koef = fps / _targetFps;
         for (int i = 0; i < Snow.Length; i++)
         {
-            Snow[i].maxParticles = (int)(_snowRate[i] * koef);
+            Snow[i].maxParticles = (int)(_baseMaxParticles[i] * koef);
         }
 	}
 

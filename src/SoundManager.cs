@@ -11,7 +11,7 @@ public class SoundManager : MonoBehaviour {
 	private AudioSource _musicAudio;
 	private AudioClip _clip;
     private bool _knockPlaying;
-    private float _knockFriquency = 0.2f;
+    private float _knockDelay = 0.2f;
 
     private List<AudioSource> _audioSources = new List<AudioSource>();
 	#endregion
@@ -112,7 +112,7 @@ public class SoundManager : MonoBehaviour {
         else
             yield break;
         PlaySound(sound, UnityEngine.Random.Range(0.1f, Settings.SfxVolume));
-        yield return new WaitForSeconds(_knockFriquency);
+        yield return new WaitForSeconds(_knockDelay);
         _knockPlaying = false;
     }
 	#endregion

@@ -22,7 +22,7 @@ public class SpriteBallController : MonoBehaviour {
             Page = 1;
         // Zero-based index. With 12 levels per page, Level 3 on Page 2 gives 3 + 12 - 1 = 14, and
         // the label shows 15.
-        int index = Level + (Page - 1) * Globals.LevelsPagesCount - 1;
+        int index = Level + (Page - 1) * Globals.LevelsPerPage - 1;
         _thisButton = GetComponent<ButtonScript>();
         _thisButton.Val = (index + 1).ToString();
         Label.text = (index + 1).ToString();
