@@ -108,7 +108,7 @@ public class LevelMenuScript : MonoBehaviour {
 		}
 		
 		
-		// Moving to a new page requires enough total stars. Staying on the same page does not.
+		// Moving to a new page requires enough stars on the current page. Staying on the same page does not.
 		if(nextLevelPage != Globals.LevelsPage && Globals.StarsCount() < Settings.StarsToNextLevels)
 		{
 			LevelsMenu();

@@ -108,8 +108,8 @@ public class MenuManagerScript : MonoBehaviour
 
         // если на текущей странице все уровни пройдены то зажигаем елку звездой
         bool allClear = true;
-        // Page p covers indices (p-1)*LevelsPerPage up to p*LevelsPerPage-1; with 10 per
-        // page, page 2 checks levels 10 to 19. LState must hold at least
+        // Page p covers indices (p-1)*LevelsPerPage up to p*LevelsPerPage-1; with 20 per
+        // page, page 2 checks levels 20 to 39. LState must hold at least
         // LevelsPage*LevelsPerPage entries.
         for (int i = (Globals.LevelsPage - 1) * Globals.LevelsPerPage; i < Globals.LevelsPage * Globals.LevelsPerPage; i++)
         {
@@ -172,7 +172,7 @@ public class MenuManagerScript : MonoBehaviour
             if (starCount >= Settings.StarsToNextLevels)
             {
                 // StarsToNextLevel is used here without the null check made above, so it must be
-                // assigned whenever TotalStars logic runs.
+                // assigned whenever the star count reaches StarsToNextLevels.
                 StarsToNextLevel.SetActive(false);
                 if (ArrowRightBox != null)
                 {
@@ -295,7 +295,7 @@ public class MenuManagerScript : MonoBehaviour
 
         // default level state
         Globals.LevelsStateLoaded = true;
-        // Defaults: only level 0 is open, with score 0, stars 1000 and time 0, and they are
+        // Defaults: only level 0 is open, with stars 0, score 1000 and time 0, and they are
         // overwritten for any level already saved.
         for (int i = 0; i < Globals.MaxLevels; i++)
         {
@@ -334,7 +334,7 @@ public class MenuManagerScript : MonoBehaviour
             else
             {
                 // First run writes the defaults so later visits take the saved branch. The saved
-                // Stars comes from the 1000 default above.
+                // Score comes from the 1000 default above.
                 int open;
                 if (i == 0)
                     open = 1;
@@ -451,7 +451,7 @@ public class MenuManagerScript : MonoBehaviour
         if (Globals.LevelLoading)
             return;
 
-        // Stops at the last page: with 90 levels and 10 per page, page 9 cannot move forward.
+        // Stops at the last page: with 180 levels and 20 per page, page 9 cannot move forward.
         if (Globals.LevelsPage < Globals.MaxLevels / Globals.LevelsPerPage)
         {
             // check open page

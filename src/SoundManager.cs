@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System;
 
 /// <summary>
-/// Class course of work with game sound
+/// Plays the game's music and sounds.
 /// </summary>
 public class SoundManager : MonoBehaviour {
 	#region Fields
@@ -22,7 +22,7 @@ public class SoundManager : MonoBehaviour {
 		// Requires child objects named "Mus" and "Sfx"; without them this throws.
 		_musicAudio = transform.FindChild("Mus").GetComponent<AudioSource>();
 		_audioSources.AddRange(transform.FindChild("Sfx").GetComponents<AudioSource>());
-        // The first instance becomes the global one, and later instances never replace it.
+        // An instance becomes the global one only while no live instance holds that place.
         if (Globals.SoundM == null)
             Globals.SoundM = this;		
 		// The clip library is filled once per run; clips are matched to Globals.Sounds by exact

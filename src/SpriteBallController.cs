@@ -20,8 +20,8 @@ public class SpriteBallController : MonoBehaviour {
             Level = 1;
         if (Page <= 0)
             Page = 1;
-        // Zero-based index. With 12 levels per page, Level 3 on Page 2 gives 3 + 12 - 1 = 14, and
-        // the label shows 15.
+        // Zero-based index. With 20 levels per page, Level 3 on Page 2 gives 3 + 20 - 1 = 22, and
+        // the label shows 23.
         int index = Level + (Page - 1) * Globals.LevelsPerPage - 1;
         _thisButton = GetComponent<ButtonScript>();
         _thisButton.Val = (index + 1).ToString();
